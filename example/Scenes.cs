@@ -32,7 +32,7 @@ public static class Scenes
         keyCamera.SetActive(false);
 
         Box("Ground", 10.5f, -0.5f, 51f, 1f, "Ground");
-        Box("Wall", -12f, 10f, 1f, 20f, "Ground");
+        Box("Wall", -14f, 10f, 1f, 20f, "Ground");
         var hazards = new GameObject("Hazards");
         Box("Spike", -5f, 0.25f, 0.6f, 0.5f, "Spike", parent: hazards.transform);
         Box("Ladder", 2.5f, 3f, 1f, 6f, "Climbing", true);

@@ -121,7 +121,7 @@ public class GameTests
         Do("start", "move -1 0");
         Until(() => X <= -3.6f);
         Do("jump");
-        Until(() => X <= -10.99f);
+        Until(() => X <= -12.99f);
         Do("jump");
         Until(() => Velocity.y < 0f);
         Do("wait 0.3");
@@ -129,7 +129,7 @@ public class GameTests
         Do("jump");
         Assert.Equal(2f, Velocity.x);
         Assert.InRange(Velocity.y, 11f, 12f);
-        Until(() => X <= -10.99f);
+        Until(() => X <= -12.99f);
         Do("jump");
         Assert.True(Velocity.y < 0f);
         Assert.Equal(0f, Velocity.x);
@@ -263,11 +263,13 @@ public class GameTests
             Assert.True(Alive);
             Assert.Equal(0f, X);
             Assert.NotNull(Object.FindFirstObjectByType<CoinPickUp>());
+            Assert.Single(Engine.ActiveObjects, o => o.name == "ScenePersist");
             Assert.Same(session, Object.FindFirstObjectByType<GameSession>());
         }
         Do("move -1 0");
         Until(() => !Alive);
         Until(() => Scene == 0);
+        Assert.Null(Object.FindFirstObjectByType<GameSession>());
         Assert.Equal(1, Heard("game over"));
         Assert.Equal(4, Heard("death"));
         Do("start", "wait 0.1");

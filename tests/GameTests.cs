@@ -224,6 +224,7 @@ public class GameTests
     {
         Do("start", "wait 0.1");
         Assert.False(Text("Keys").gameObject.activeSelf);
+        // Scene 2 is played directly, as the engine plays a scene that is opened.
         SceneManager.LoadScene(2);
         Do("wait 0.1");
         Assert.Equal("0/4", Text("Keys").text);
@@ -295,6 +296,7 @@ public class GameTests
         Application.quitting += () => quit = true;
         Do("start", "wait 0.1");
         Assert.Equal(1, Scene);
+        // The last scene is played directly, so that its exit wraps to the menu.
         SceneManager.LoadScene(2);
         Do("wait 0.1");
         Route();

@@ -51,6 +51,13 @@ public class GameTests
         }
     }
 
+    // From the start: left into the hazards' spike.
+    private static void DieOnTheSpike()
+    {
+        Do("move -1 0");
+        Until(() => !Alive);
+    }
+
     // From the start: stomp the enemy, take three keys, jump the puzzle spike, stop at the jellies' low wall.
     private static void ToJellies()
     {
@@ -160,8 +167,7 @@ public class GameTests
         Assert.True(bullet != null);
         Do("wait 0.2");
         Assert.True(bullet == null);
-        Do("move -1 0");
-        Until(() => !Alive);
+        DieOnTheSpike();
         Do("attack");
         Assert.Null(Object.FindFirstObjectByType<Bullet>());
     }
@@ -257,8 +263,7 @@ public class GameTests
         var session = Object.FindFirstObjectByType<GameSession>();
         foreach (string lives in new[] { "2", "1", "0" })
         {
-            Do("move -1 0");
-            Until(() => !Alive);
+            DieOnTheSpike();
             Do("wait 2");
             Assert.Equal(lives, Text("Lives").text);
             Assert.True(Alive);
@@ -267,8 +272,7 @@ public class GameTests
             Assert.Single(Engine.ActiveObjects, o => o.name == "ScenePersist");
             Assert.Same(session, Object.FindFirstObjectByType<GameSession>());
         }
-        Do("move -1 0");
-        Until(() => !Alive);
+        DieOnTheSpike();
         Until(() => Scene == 0);
         Assert.Null(Object.FindFirstObjectByType<GameSession>());
         Assert.Equal(1, Heard("game over"));
@@ -316,8 +320,7 @@ public class GameTests
         Until(() => X >= 2.5f);
         Assert.True(animator.GetBool("isClimbing"));
         Assert.False(animator.GetBool("isRunning"));
-        Do("move -1 0");
-        Until(() => !Alive);
+        DieOnTheSpike();
         Do("wait 0.5");
         Assert.True(animator.GetBool("Dying"));
         Assert.True(animator.GetBool("isRunning"));

@@ -27,7 +27,7 @@ namespace UnityEngine
         private static double time;
         private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
-        public static IEnumerable<GameObject> ActiveObjects => objects.Where(o => o.activeInHierarchy).ToList();
+        public static IEnumerable<GameObject> ActiveObjects => objects.Where(o => o.activeInHierarchy);
 
         // One frame: Awake, Start, FixedUpdate, physics, contacts, Update, due waits; then destroys and a load.
         public static void Step()
@@ -74,8 +74,7 @@ namespace UnityEngine
             time = 0;
         }
 
-        internal static List<T> Live<T>() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
+        internal static List<T> Live<T>() => ActiveObjects.SelectMany(o => o.components).OfType<T>().ToList();
 
         internal static void Call(Component c, string method, object value = null)
         {

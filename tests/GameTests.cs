@@ -207,6 +207,16 @@ public class GameTests
         Assert.True(jellies[1] == null);
         Do("wait 0.1");
         Assert.True(Shown("Puzzle Button"));
+
+        // Without the right wall the floor's end at x 36 is a ledge: the jelly turns there and stays on the floor.
+        Program.Start();
+        Do("start");
+        Engine.ActiveObjects.Single(o => o.name == "Right Wall").SetActive(false);
+        var jelly = Object.FindFirstObjectByType<JellyActivate>().GetComponentsInChildren<JellyMovement>(true)[1];
+        ToJellies();
+        Do("wait 6");
+        Assert.Equal(0.4f, jelly.transform.position.y, 2);
+        Assert.True(jelly.GetComponent<Rigidbody2D>().linearVelocity.x < 0f);
     }
 
     [Fact]

@@ -26,11 +26,12 @@ public class JellyMovement : MonoBehaviour
         // Keeps vertical velocity so gravity still applies while patrolling.
         myRb.linearVelocity = new Vector2(moveSpeed, myRb.linearVelocity.y);
 
+        Vector2 direction = new Vector2(Mathf.Sign(moveSpeed), 0f);
+
         // A thin box cast 0.1 below the collider's leading edge finds floor ahead of the enemy, so it turns at a ledge.
-        Vector2 front = new Vector2(myFeet.bounds.center.x + Mathf.Sign(moveSpeed) * myFeet.bounds.size.x / 2f, myFeet.bounds.center.y);
+        Vector2 front = new Vector2(myFeet.bounds.center.x + direction.x * myFeet.bounds.size.x / 2f, myFeet.bounds.center.y);
         RaycastHit2D groundCheck = Physics2D.BoxCast(front, new Vector2(0.1f, myFeet.bounds.size.y), 0f, Vector2.down, 0.1f, groundLayer);
 
-        Vector2 direction = new Vector2(Mathf.Sign(moveSpeed), 0f);
         RaycastHit2D wallCheck = Physics2D.BoxCast(myFeet.bounds.center, myFeet.bounds.size, 0f, direction, 0.1f, groundLayer);
 
         // Reverses at a ledge (no ground) or at a wall ahead.

@@ -69,7 +69,7 @@ public class InputSystem : MonoBehaviour
         isJumpHeld = value.isPressed;
         
         // The sound plays only for a ground jump, not on ladders or in mid-air.
-        if (value.isPressed && !player.Ladder() && collision.IsGrounded())
+        if (value.isPressed && !player.IsTouchingLadder() && collision.IsGrounded())
         {
             AudioSource.PlayClipAtPoint(jumpSound, transform.position);
         }

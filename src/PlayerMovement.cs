@@ -93,7 +93,7 @@ public class PlayerMovement : MonoBehaviour
         isWallJumping = false;
     }
     
-    public bool Ladder()
+    public bool IsTouchingLadder()
     {
         return isTouchingLadder;
     }
@@ -143,7 +143,7 @@ public class PlayerMovement : MonoBehaviour
         }
     }
 
-    public float HandleJumpSpeed()
+    public float GetJumpSpeed()
     {
         return jumpSpeed;
     }

@@ -28,6 +28,7 @@ public class GameTests
     private static bool Alive => Player.GetComponent<PlayerHealth>().IsAlive;
     private static bool Locked => Object.FindFirstObjectByType<PlayerMovement>().isMovementLocked;
     private static int Keys => Object.FindFirstObjectByType<KeyCollect>().GetKeyCounter();
+    private static JellyMovement[] Jellies => Object.FindFirstObjectByType<JellyActivate>().GetComponentsInChildren<JellyMovement>(true);
     private static int Scene => SceneManager.GetActiveScene().buildIndex;
 
     private static TextMeshProUGUI Text(string name) => Object.FindFirstObjectByType<GameSession>()
@@ -194,7 +195,7 @@ public class GameTests
     public void JelliesWakeTurnAtWallsAndDieToTheFourthBulletShowingThePuzzleButton()
     {
         Do("start");
-        var jellies = Object.FindFirstObjectByType<JellyActivate>().GetComponentsInChildren<JellyMovement>(true);
+        var jellies = Jellies;
         ToJellies();
         Assert.All(jellies, jelly => Assert.True(jelly.enabled));
         ShootJellies(3);
@@ -212,7 +213,7 @@ public class GameTests
         Program.Start();
         Do("start");
         Engine.ActiveObjects.Single(o => o.name == "Right Wall").SetActive(false);
-        var jelly = Object.FindFirstObjectByType<JellyActivate>().GetComponentsInChildren<JellyMovement>(true)[1];
+        var jelly = Jellies[1];
         ToJellies();
         Do("wait 6");
         Assert.Equal(0.4f, jelly.transform.position.y, 2);
